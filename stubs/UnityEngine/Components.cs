@@ -7,15 +7,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
     [System.Flags]
     public enum RigidbodyConstraints
     {
         None = 0,
-        FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
         FreezeRotationX = 16,
         FreezeRotationY = 32,
         FreezeRotationZ = 64,
@@ -23,7 +20,6 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public float mass = 1f;
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public RigidbodyConstraints constraints;
@@ -42,15 +38,12 @@ namespace UnityEngine
 
         public void MovePosition(Vector3 position) => this.position = position;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += Change(force, mode);
+        /// <summary>A force acts for one frame; an impulse at once. The mass is 1.</summary>
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) =>
+            velocity += mode == ForceMode.Force ? force * Time.deltaTime : force;
 
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => angularVelocity += Change(torque, mode);
-
-        Vector3 Change(Vector3 amount, ForceMode mode)
-        {
-            if (mode == ForceMode.Force || mode == ForceMode.Impulse) amount = amount / mass;
-            return mode == ForceMode.Force || mode == ForceMode.Acceleration ? amount * Time.deltaTime : amount;
-        }
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) =>
+            angularVelocity += mode == ForceMode.Force ? torque * Time.deltaTime : torque;
     }
 
     public class Collider : Component
@@ -102,15 +95,10 @@ namespace UnityEngine
                 .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
     }
 
+    /// <summary>Nothing is shown here: playing an animation does nothing.</summary>
     public class Animation : Behaviour
     {
-        public string playing;
-
-        public bool Play(string animation)
-        {
-            playing = animation;
-            return true;
-        }
+        public bool Play(string animation) => true;
     }
 
     public class AudioClip : Object { }

@@ -145,7 +145,6 @@ namespace UnityEngine
         internal static double now;
 
         public static float deltaTime => 1f / 60f;
-        public static float time => (float)now;
         public static int frameCount { get; internal set; }
     }
 

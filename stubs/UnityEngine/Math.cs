@@ -30,12 +30,8 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => From(a.numerics + b.numerics);
         public static Vector3 operator -(Vector3 a, Vector3 b) => From(a.numerics - b.numerics);
-        public static Vector3 operator -(Vector3 a) => From(-a.numerics);
         public static Vector3 operator *(Vector3 a, float d) => From(a.numerics * d);
-        public static Vector3 operator *(float d, Vector3 a) => From(a.numerics * d);
         public static Vector3 operator /(Vector3 a, float d) => From(a.numerics / d);
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     public struct Quaternion
