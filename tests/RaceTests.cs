@@ -236,6 +236,7 @@ public class RaceTests
         Assert.Contains("<ACHIEVEMENT_ID_OVERTAKE_10>", Social.unlockedAchievements);
         Hold(1, "Down");
         Assert.Equal("x0", UI.textCloseCallCombo.text);
+        Assert.True(int.Parse(UI.textScore.text) > 47500);
     }
 
     [Fact]

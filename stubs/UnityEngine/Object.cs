@@ -132,7 +132,6 @@ namespace UnityEngine
                     field.SetValue(pair.Value, value);
                 }
             }
-            clone.transform.parent = null;
             if (position.HasValue) clone.transform.position = position.Value;
             if (rotation.HasValue) clone.transform.rotation = rotation.Value;
             clone.SetActive(activeSelf);
