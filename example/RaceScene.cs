@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class RaceScene
 {
-    public static readonly float[] laneX = { -4.5f, -1.5f, 1.5f, 4.5f };
+    static readonly float[] laneX = { -4.5f, -1.5f, 1.5f, 4.5f };
 
     public static void Load()
     {
