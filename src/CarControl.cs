@@ -259,7 +259,7 @@ public class CarControl : MonoBehaviour
 			
 			//set car rotation to turbo mode
 			rigidbodyObj.constraints = RigidbodyConstraints.None;
-			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(-25, rigidbodyObj.rotation.y, rigidbodyObj.rotation.z), Time.deltaTime * rotationSpeed);
+			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(-25, rigidbodyObj.rotation.eulerAngles.y, rigidbodyObj.rotation.eulerAngles.z), Time.deltaTime * rotationSpeed);
 			
 			//apply turbo force
 			float turboForce = speed.z * 750;
@@ -325,7 +325,7 @@ public class CarControl : MonoBehaviour
 		//car pitch rotate without joystick
 		if (speed.z <= maxSpeed - 1)
 		{
-			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(-5, rigidbodyObj.rotation.y, rigidbodyObj.rotation.z), Time.deltaTime * rotationSpeed);
+			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(-5, rigidbodyObj.rotation.eulerAngles.y, rigidbodyObj.rotation.eulerAngles.z), Time.deltaTime * rotationSpeed);
 		}
 	}
 	
@@ -340,7 +340,7 @@ public class CarControl : MonoBehaviour
 			speed = new Vector3(speed.x, 0.0f, speed.z - brakeStep);
 			
 			//brake pitch rotation without joystick
-			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(5, rigidbodyObj.rotation.y, rigidbodyObj.rotation.z), Time.deltaTime * rotationSpeed);
+			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(5, rigidbodyObj.rotation.eulerAngles.y, rigidbodyObj.rotation.eulerAngles.z), Time.deltaTime * rotationSpeed);
 		}
 		
 		//if it's in drift mode, deactivate
@@ -364,12 +364,12 @@ public class CarControl : MonoBehaviour
 		if (speed.x > 0)
 		{
 			//to the right
-			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(rigidbodyObj.rotation.x, rotationAngleY, rotationAngleZ), Time.deltaTime * rotationSpeed);
+			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(rigidbodyObj.rotation.eulerAngles.x, rotationAngleY, rotationAngleZ), Time.deltaTime * rotationSpeed);
 		}
 		else if (speed.x < 0)
 		{
 			//to the left
-			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(rigidbodyObj.rotation.x, -rotationAngleY, -rotationAngleZ), Time.deltaTime * rotationSpeed);
+			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(rigidbodyObj.rotation.eulerAngles.x, -rotationAngleY, -rotationAngleZ), Time.deltaTime * rotationSpeed);
 		}
 		else
 		{
@@ -382,7 +382,7 @@ public class CarControl : MonoBehaviour
 	protected void ChangeVehicleRotationOnTilt(float accelerationX)
 	{
 		// accelerationX is within [-1, 1], so yaw reaches at most rotationAngleY.
-		rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(rigidbodyObj.rotation.x, accelerationX * rotationAngleY, accelerationX * rotationAngleZ), rotationSpeed * Time.deltaTime);
+		rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(rigidbodyObj.rotation.eulerAngles.x, accelerationX * rotationAngleY, accelerationX * rotationAngleZ), rotationSpeed * Time.deltaTime);
 	}
 
 	protected void CheckUIButtonsAndTilt()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Wrapper around PlayerPrefs. Key strings must stay the same or saved progress is lost, including
@@ -132,28 +133,28 @@ public static class GameData
         // The current date is stored on first read, so later calls return that same first day.
         if (string.IsNullOrEmpty(PlayerPrefs.GetString("FIRSTTIMEPLAYED", string.Empty)))
         {
-            PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString());
+            PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString(CultureInfo.InvariantCulture));
         }
-        // DateTime.ToString and DateTime.Parse both use the current culture, so a value saved
-        // under a different culture may fail to parse.
-        DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString("FIRSTTIMEPLAYED", DateTime.Today.ToString()));
+        // Dates are written and read in the invariant culture, so a change of device culture
+        // still reads them.
+        DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString("FIRSTTIMEPLAYED", DateTime.Today.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         return dateTime;
     }
     public static void SetFirstTimePlayed()
     {
-        PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString());
+        PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString(CultureInfo.InvariantCulture));
     }
 
     // Last time
     public static DateTime GetLastTimePlayed()
     {
         // With no stored value this returns one year back, so the first run looks like a new day.
-        DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString("LASTTIMEPLAYED", DateTime.Today.AddYears(-1).ToString()));
+        DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString("LASTTIMEPLAYED", DateTime.Today.AddYears(-1).ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         return dateTime;
     }
     public static void SetLastTimePlayed()
     {
-        PlayerPrefs.SetString("LASTTIMEPLAYED", DateTime.Now.ToString());
+        PlayerPrefs.SetString("LASTTIMEPLAYED", DateTime.Now.ToString(CultureInfo.InvariantCulture));
     }
 
     // Number of times that user played Today

@@ -53,7 +53,7 @@ public class SoundManager : MonoBehaviour {
 		// The mute setting is read once in Start, so a later settings change only takes effect
 		// after a restart.
 		if (soundEnabled && clip != null) {
-			AudioSource.PlayClipAtPoint(clip, Camera.main.transform.position);
+			AudioSource.PlayClipAtPoint(clip, Camera.main.transform.position, audioSource.volume);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -55,6 +56,20 @@ public class PartsTests
         GameData.SetLocationUnloked("desert");
         Assert.True(GameData.GetCarUnloked("SEDAN") && GameData.GetLocationUnloked("Desert"));
         Assert.False(GameData.GetCarUnloked("Van"));
+
+        // The device's language changes between two launches.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            PlayerPrefs.DeleteAll();
+            GameData.GetFirstTimePlayed();
+            GameData.SetLastTimePlayed();
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            Assert.Equal(DateTime.Today, GameData.GetFirstTimePlayed());
+            Assert.Equal(DateTime.Today, GameData.GetLastTimePlayed().Date);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

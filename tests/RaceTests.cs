@@ -55,6 +55,11 @@ public class RaceTests
         Near(-5, Car.transform.position.x);
         Hold(0.6f, "Right");
         Near(-2, Car.transform.position.x);
+
+        // Speeding up pitches the car back and keeps the yaw that steering gives it.
+        Hold(2, "Up", "Right");
+        Assert.InRange(Car.transform.eulerAngles.x, 354.5f, 355.5f);
+        Assert.InRange(Car.transform.eulerAngles.y, 14.5f, 15.5f);
     }
 
     [Fact]
@@ -122,10 +127,10 @@ public class RaceTests
     [Fact]
     public void Crash_EndsTheRunOncePlaysTheSoundAndBanksTheCash()
     {
-        Start();
+        Start(saved: () => GameData.SetSoundVolume(0.25f));
         string log = Log(() => Crash(3));
         Assert.Equal(GameController.GameState.GameOver, GameController.instance.gameState);
-        Assert.Contains("Crash", log);
+        Assert.Contains("Crash at volume " + 0.25f, log);
         Assert.True(UI.gameOverWindow.activeSelf);
         Assert.Equal((Car.transform.position.z / 1000).ToString("F2"), UI.textGameOverDistance.text);
         int cash = GameData.GetCash();

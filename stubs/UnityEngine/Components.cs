@@ -114,8 +114,8 @@ namespace UnityEngine
 
         public void Pause() => isPlaying = false;
 
-        /// <summary>Nothing is heard here: the clip's name is logged.</summary>
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => Debug.Log(clip.name);
+        /// <summary>Nothing is heard here: the clip's name and volume are logged.</summary>
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) => Debug.Log(clip.name + " at volume " + volume);
     }
 
     public class ParticleSystem : Component
