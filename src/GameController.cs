@@ -29,7 +29,7 @@ public class GameController : MonoBehaviour
     /// Each prefab is cloned commonLevel times, so higher levels appear more often; if the pool
     /// stays under 50, the first prefab fills the gap.
     /// </summary>
-    [TooltipAttribute("At least 5 cars with commonLevel of 4 or 5. The first one should be common.")]
+    [Tooltip("At least 5 cars with commonLevel of 4 or 5. The first one should be common.")]
     public GameObject[] carPrefabs;
     public GameObject[] obstaclePrefabs;
 

@@ -7,7 +7,7 @@ using UnityEngine;
 public class ObstacleCar : MonoBehaviour
 {
 
-    [TooltipAttribute("1 to 5: how many times the prefab is cloned into the pool.")]
+    [Tooltip("1 to 5: how many times the prefab is cloned into the pool.")]
     public int commonLevel = 1;
 
     [HideInInspector]
