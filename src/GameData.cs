@@ -137,8 +137,7 @@ public static class GameData
         }
         // Dates are written and read in the invariant culture, so a change of device culture
         // still reads them.
-        DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString("FIRSTTIMEPLAYED", DateTime.Today.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
-        return dateTime;
+        return DateTime.Parse(PlayerPrefs.GetString("FIRSTTIMEPLAYED", DateTime.Today.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
     }
     public static void SetFirstTimePlayed()
     {
@@ -149,8 +148,7 @@ public static class GameData
     public static DateTime GetLastTimePlayed()
     {
         // With no stored value this returns one year back, so the first run looks like a new day.
-        DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString("LASTTIMEPLAYED", DateTime.Today.AddYears(-1).ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
-        return dateTime;
+        return DateTime.Parse(PlayerPrefs.GetString("LASTTIMEPLAYED", DateTime.Today.AddYears(-1).ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
     }
     public static void SetLastTimePlayed()
     {

@@ -38,8 +38,7 @@ public class MusicSoundManager : MonoBehaviour
     void Start()
     {
         musicEnabled = GameData.GetMusic();
-        float volume = GameData.GetMusicVolume();
-        audioSource.volume = volume;
+        audioSource.volume = GameData.GetMusicVolume();
         if (!musicEnabled)
         {
             // The source is muted rather than stopped, so Play still runs and the track stays in

@@ -26,8 +26,7 @@ public class PlayerSoundManager : MonoBehaviour
     void Start()
     {
         soundEnabled = GameData.GetSound();
-        float volume = GameData.GetSoundVolume();
-        audioSource.volume = volume;
+        audioSource.volume = GameData.GetSoundVolume();
 
         if (!soundEnabled)
         {

@@ -33,8 +33,7 @@ public class SoundManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		soundEnabled = GameData.GetSound ();
-		float volume = GameData.GetSoundVolume ();
-		audioSource.volume = volume;
+		audioSource.volume = GameData.GetSoundVolume ();
 	}
 
 	public void PlayClipButton (){
