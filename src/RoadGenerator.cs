@@ -63,8 +63,8 @@ public class RoadGenerator : MonoBehaviour
         for (int i = 0; i < numRoadsActive; i++)
         {
             // Load a random value and take a id without repetition
-            int idRoadForRandom = Random.Range(0, roadIdsForRandom.Count);
-            int idRoad = roadIdsForRandom[idRoadForRandom];
+            int randomIndex = Random.Range(0, roadIdsForRandom.Count);
+            int idRoad = roadIdsForRandom[randomIndex];
             roadIdsCurrent[i] = idRoad;
             roadIdsForRandom.Remove(idRoad);
 
